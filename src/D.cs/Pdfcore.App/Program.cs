@@ -1,0 +1,23 @@
+using Pdfcore.Src.Dispatch;
+using Pdfcore.Src.Log;
+using Newtonsoft.Json.Linq;
+
+
+
+namespace Pdfcore.Src
+{
+    interface IWork
+    {
+        void Process(int nTaskId, Protocol.KCommandType cmd, JObject json);
+    }
+    
+
+    interface IPdfWork
+    {
+        void Process(int nTaskId, JObject json);
+    }
+
+
+
+
+}

@@ -1,0 +1,7 @@
+namespace Pdfcore.Src.Constant 
+{
+    class Number
+    {
+        public const byte LICENSE_XOR_KEY = 78;
+    }
+}

@@ -1,0 +1,9 @@
+using Pdfcore.Src.License;
+
+namespace Pdfcore.Src.Defines
+{
+    interface IApp
+    {
+        KLicenseHost GetLicenseHost();
+    }
+}
