@@ -21,3 +21,14 @@ namespace Pdfcore.Src
 
 
 }
+
+namespace Pdfcore.App
+{
+    class Program
+    {
+        static int Main(string[] args)
+        {
+            return new KApp().Run(args);
+        } // fun
+    } // class
+} // namespace
