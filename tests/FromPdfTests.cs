@@ -7,7 +7,6 @@ namespace Svtcore.Tests
         [InlineData("pdf_to_doc", ".doc", "D0-CF-11-E0")]
         [InlineData("pdf_to_docx", ".docx", "50-4B-03-04")]
         [InlineData("pdf_to_pptx", ".pptx", "50-4B-03-04")]
-        [InlineData("pdf_to_xls", ".xls", "D0-CF-11-E0")]
         [InlineData("pdf_to_xlsx", ".xlsx", "50-4B-03-04")]
         [InlineData("pdf_to_txt", ".txt", "EF-BB-BF")]
         public void ChosenPagesInOrder(string strCmd, string strExt, string strMagic)

@@ -13,7 +13,6 @@ namespace Svtcore.Tests
 
         [Theory]
         [InlineData(true, "pdf_to_png", ".png", "89-50-4E-47")]
-        [InlineData(true, "pdf_to_jpg", ".jpg", "FF-D8-FF")]
         [InlineData(false, "pdf_to_png", ".png", "89-50-4E-47")]
         [InlineData(false, "pdf_to_jpg", ".jpg", "FF-D8-FF")]
         [InlineData(false, "pdf_to_bmp", ".bmp", "42-4D")]

@@ -12,17 +12,17 @@ namespace Svtcore.Tests
         public static string Input(string strName)
         {
             return Path.Combine(Dir, "testdata", strName);
-        }
+        } // fun
 
         public static string Output(string strName)
         {
             return Path.Combine(Directory.CreateTempSubdirectory("svtcore-test-").FullName, strName);
-        }
+        } // fun
 
         public static (int, string) Run(params string[] arrArgs)
         {
             return Tool(Path.Combine(Dir, "svtcore"), arrArgs);
-        }
+        } // fun
 
         // test mode: the log that the task printed
         public static string Test(object task)
@@ -30,7 +30,7 @@ namespace Svtcore.Tests
             (int nExit, string strLog) = Run("test", JObject.FromObject(task).ToString());
             Assert.Equal(0, nExit);
             return strLog;
-        }
+        } // fun
 
         public static (int, string) Tool(string strExe, params string[] arrArgs)
         {
@@ -39,7 +39,7 @@ namespace Svtcore.Tests
             string strOutput = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             return (process.ExitCode, strOutput);
-        }
+        } // fun
 
         // the text of a document, read back by LibreOffice and pdftotext
         public static string TextOf(string strPath)
@@ -51,25 +51,25 @@ namespace Svtcore.Tests
                 strPath = Path.Combine(strDir, Path.GetFileNameWithoutExtension(strPath) + ".pdf");
             }
             return Tool("pdftotext", strPath, "-").Item2;
-        }
+        } // fun
 
         public static void AssertSucceeded(string strLog)
         {
             Assert.Contains("\"result\": 1", strLog);
             Assert.Contains("\"error\": \"\",\n  \"cmd\": \"exit\"", strLog);
-        }
+        } // fun
 
         public static void AssertFailed(string strLog)
         {
             Assert.Contains("\"result\": 0", strLog);
             Assert.Matches("\"error\": \"[^\"]+\"", strLog);
-        }
+        } // fun
 
         // the pages' texts appear in this order, and no others
         public static void AssertPages(string strText, params string[] arrPages)
         {
             string[] arrAll = { "Page one alpha", "Page two bravo", "Page three charlie" };
             Assert.Equal(arrPages, arrAll.Where(strText.Contains).OrderBy(s => strText.IndexOf(s)));
-        }
-    }
-}
+        } // fun
+    } // class
+} // namespace

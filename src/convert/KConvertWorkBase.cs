@@ -2,6 +2,7 @@ using System;
 
 using Pdfcore.Src.Dispatch;
 using Pdfcore.Src.Protocol.Convert;
+using Pdfcore.Src.App;
 
 using Newtonsoft.Json.Linq;
 
@@ -45,6 +46,25 @@ namespace Pdfcore.Src.Convert
         } // fun
 
         protected abstract bool ProcessImpl(int nTaskId, JObject json, out string strError);
+
+        // 解析参数 (不正确时返回 null), 进度初始为0; 源文件不可写时改用临时目录的副本
+        protected KInput PrepareInput(JObject json)
+        {
+            KInput input = KInput.Parse(json);
+            if (input == null)
+                return null;
+
+            UpdateProgress(0);
+
+            CheckAbort();
+
+            if (!KUtils.IsFileWritable(input.source_path))
+            {
+                string strPath = KUtils.CopyToTempFolder(input.source_path);
+                if (strPath.Length != 0) input.source_path = strPath;
+            }
+            return input;
+        } // fun
 
         // /////////////////////////////////////////////////////////////////
         protected void UpdateProgress(int nProgress, string strError = "")

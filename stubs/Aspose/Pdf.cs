@@ -236,7 +236,7 @@ namespace Aspose.Pdf.Text
 
         internal override string Render()
         {
-            string strStyle = "margin:0;font-size:" + TextState.FontSize + "pt" + (TextState.Font == null ? "" : ";font-family:'" + TextState.Font.FontName + "'");
+            string strStyle = "margin:0;font-size:" + TextState.FontSize.ToString(System.Globalization.CultureInfo.InvariantCulture) + "pt" + (TextState.Font == null ? "" : ";font-family:'" + TextState.Font.FontName + "'");
             StringBuilder builder = new StringBuilder("<html><body>");
             foreach (string strLine in m_strText.Replace("\r\n", "\n").Split('\n'))
             {

@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 
 using Pdfcore.Src.Protocol.Convert;
-using Pdfcore.Src.App;
 
 namespace Pdfcore.Src.Convert.Image
 {
@@ -17,23 +16,12 @@ namespace Pdfcore.Src.Convert.Image
         {
             strError = "";
 
-            // 解析参数
-            KInput input = KInput.Parse(json);
+            KInput input = PrepareInput(json);
             if (input == null)
             {
                 strError = Constant.Text.EXCEPTION_INPUT;
                 return false;
             } // if
-
-            UpdateProgress(0);
-
-            CheckAbort();
-
-            if (!KUtils.IsFileWritable(input.source_path))
-            {
-                string strPath = KUtils.CopyToTempFolder(input.source_path);
-                if (strPath.Length != 0) input.source_path = strPath;
-            }
 
             Aspose.Pdf.Document doc = new Aspose.Pdf.Document();
             Aspose.Pdf.Page page = doc.Pages.Add();

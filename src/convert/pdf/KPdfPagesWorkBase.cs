@@ -3,7 +3,6 @@ using System;
 using Newtonsoft.Json.Linq;
 
 using Pdfcore.Src.Protocol.Convert;
-using Pdfcore.Src.App;
 
 namespace Pdfcore.Src.Convert.Pdf
 {
@@ -19,23 +18,12 @@ namespace Pdfcore.Src.Convert.Pdf
         {
             strError = "";
 
-            // 解析参数
-            KInput input = KInput.Parse(json);
+            KInput input = PrepareInput(json);
             if (input == null)
             {
                 strError = Constant.Text.EXCEPTION_INPUT;
                 return false;
             } // if
-
-            UpdateProgress(0);
-
-            CheckAbort();
-
-            if (!KUtils.IsFileWritable(input.source_path))
-            {
-                string strPath = KUtils.CopyToTempFolder(input.source_path);
-                if (strPath.Length != 0) input.source_path = strPath;
-            }
 
             bool b = false;
             Aspose.Pdf.Document pdfDocument = new Aspose.Pdf.Document(input.source_path);
