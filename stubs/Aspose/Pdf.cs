@@ -65,7 +65,6 @@ namespace Aspose.Pdf
             }
             string strPdf = Tools.TempPath(".pdf");
             Save(strPdf);
-            string strExt = Path.GetExtension(outputFileName).ToLower();
             if (format == SaveFormat.Pptx)
             {
                 Tools.Soffice(strPdf, outputFileName, "pptx", "impress_pdf_import");
@@ -81,6 +80,7 @@ namespace Aspose.Pdf
                 }
                 string strCsv = Tools.TempPath(".csv");
                 File.WriteAllText(strCsv, builder.ToString());
+                string strExt = Path.GetExtension(outputFileName).ToLower();
                 Tools.Soffice(strCsv, outputFileName, strExt == ".xls" ? "xls" : "xlsx", "CSV:44,34,76");
             }
             else

@@ -108,12 +108,8 @@ namespace Aspose.Slides
     {
         public Presentation()
         {
-            // a new presentation holds one blank slide, on a layout of its own
-            MasterSlide master = new MasterSlide();
-            LayoutSlide layout = new LayoutSlide(master);
-            Masters.Add(master);
-            LayoutSlides.Add(layout);
-            Slides.Add(new Slide { LayoutSlide = layout });
+            // a new presentation holds one blank slide
+            Slides.Add(new Slide { LayoutSlide = AddLayout() });
             SlideSize.SetSize(720, 540, SlideSizeScaleType.DoNotScale);
         } // fun
 
@@ -121,10 +117,7 @@ namespace Aspose.Slides
         {
             string strPdf = Tools.TempPath(".pdf");
             Tools.Soffice(file, strPdf, "pdf");
-            MasterSlide master = new MasterSlide();
-            LayoutSlide layout = new LayoutSlide(master);
-            Masters.Add(master);
-            LayoutSlides.Add(layout);
+            LayoutSlide layout = AddLayout();
             int nCount = Tools.PageCount(strPdf);
             for (int i = 1; i <= nCount; i++)
             {
@@ -132,6 +125,16 @@ namespace Aspose.Slides
             }
             Match match = Regex.Match(Tools.Run("pdfinfo", strPdf), @"Page size:\s+([\d.]+) x ([\d.]+)");
             SlideSize.SetSize(float.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(match.Groups[2].Value, CultureInfo.InvariantCulture), SlideSizeScaleType.DoNotScale);
+        } // fun
+
+        // a layout of its own, on a master of its own
+        LayoutSlide AddLayout()
+        {
+            MasterSlide master = new MasterSlide();
+            LayoutSlide layout = new LayoutSlide(master);
+            Masters.Add(master);
+            LayoutSlides.Add(layout);
+            return layout;
         } // fun
 
         public SlideCollection Slides { get; } = new SlideCollection();
