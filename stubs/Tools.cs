@@ -72,10 +72,19 @@ namespace Stubs
                 listArgs.Add(strFile);
                 listArgs.Add(nPage.ToString());
             }
-            string strTemp = TempPath(".pdf");
-            listArgs.AddRange(new[] { "--", strTemp });
+            listArgs.AddRange(new[] { "--", strTarget });
             Run("qpdf", listArgs.ToArray());
-            File.Move(strTemp, strTarget, true);
+        } // fun
+
+        // a stream's content as a file of our own
+        public static string SaveStream(Stream stream, string strExt)
+        {
+            string strPath = TempPath(strExt);
+            using (FileStream file = File.Create(strPath))
+            {
+                stream.CopyTo(file);
+            }
+            return strPath;
         } // fun
 
         // renders pages nFrom to nTo of a PDF into one image file, of the kind that strTarget's extension names

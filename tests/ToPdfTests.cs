@@ -37,6 +37,13 @@ namespace Svtcore.Tests
         } // fun
 
         [Fact]
+        public void UnwritableTargetFails()
+        {
+            string strTarget = Path.Combine(Path.GetDirectoryName(Svtcore.Output("out.pdf")), "missing", "out.pdf");
+            Svtcore.AssertFailed(Svtcore.Test(new { cmd = "pptx_to_pdf", source_path = Svtcore.Input("three.pptx"), target_path = strTarget, pages = new[] { 1 } }));
+        } // fun
+
+        [Fact]
         public void TextWithBom()
         {
             string strTarget = Svtcore.Output("out.pdf");

@@ -31,17 +31,20 @@ namespace Aspose.Pdf
             Pages = new PageCollection();
         } // fun
 
+        // as the real one, it keeps reading the file as long as it is in use
         public Document(string filename)
             : this()
         {
-            // a private copy, as the real one reads the whole file in
-            string strCopy = Tools.TempPath(".pdf");
-            File.Copy(filename, strCopy);
-            int nCount = Tools.PageCount(strCopy);
+            int nCount = Tools.PageCount(filename);
             for (int i = 1; i <= nCount; i++)
             {
-                Pages.m_listPage.Add(new Page(strCopy, i));
+                Pages.m_listPage.Add(new Page(filename, i));
             }
+        } // fun
+
+        public Document(Stream input)
+            : this(Tools.SaveStream(input, ".pdf"))
+        {
         } // fun
 
         public PageCollection Pages { get; }

@@ -105,6 +105,8 @@ namespace Pdfcore.Src.Convert.PPT
             }
             catch (Exception ex)
             {
+                b = false;
+                strError = ex.Message;
                 UpdateProgress(100);
                 Pdfcore.Src.Log.KLog.WriteLog("Convert pptx to pdf failed, dst_path:" + input.target_path + "  err:" + ex.Message);
             }

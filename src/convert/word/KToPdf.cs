@@ -43,7 +43,7 @@ namespace Pdfcore.Src.Convert.Word
 
             doc.Save(input.target_path);
 
-            Aspose.Pdf.Document pdfDocument = new Aspose.Pdf.Document(input.target_path);
+            Aspose.Pdf.Document pdfDocument = new Aspose.Pdf.Document(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(input.target_path)));
             Aspose.Pdf.Document pdfNewDocument = new Aspose.Pdf.Document();
 
             for (int i = 0; i < input.pages.Count; i++)
