@@ -39,7 +39,7 @@ namespace Svtcore.Tests
         [Fact]
         public void UnwritableTargetFails()
         {
-            string strTarget = Path.Combine(Path.GetDirectoryName(Svtcore.Output("out.pdf")), "missing", "out.pdf");
+            string strTarget = Svtcore.Output(Path.Combine("missing", "out.pdf"));
             Svtcore.AssertFailed(Svtcore.Test(new { cmd = "pptx_to_pdf", source_path = Svtcore.Input("three.pptx"), target_path = strTarget, pages = new[] { 1 } }));
         } // fun
 
