@@ -4,7 +4,7 @@ using Pdfcore.Src.Protocol;
 using Pdfcore.Src.Convert.Pdf;
 using Pdfcore.Src.Convert.Word;
 using Pdfcore.Src.Convert.Image;
-using Pdfcore.Src.Convert.Excle;
+using Pdfcore.Src.Convert.Excel;
 using Pdfcore.Src.Convert.PPT;
 using Pdfcore.Src.Convert.Txt;
 using Pdfcore.Src.Dispatch;
@@ -34,7 +34,7 @@ namespace Pdfcore.Src.Convert
                     break;
                 case KCommandType.pdf_to_xls:
                 case KCommandType.pdf_to_xlsx:
-                    work = new KToExcle(dispatcher);
+                    work = new KToExcel(dispatcher);
                     break;
                 case KCommandType.pdf_to_jpg:
                 case KCommandType.pdf_to_png:
@@ -42,8 +42,8 @@ namespace Pdfcore.Src.Convert
                 case KCommandType.pdf_to_tif:
                 case KCommandType.pdf_to_gif:
                     {
-                        var pngc = iniReader.IniReadValue("svtcore", "pdf_to_image", "2");
-                        if (pngc == "2")
+                        var strEngine = iniReader.IniReadValue("svtcore", "pdf_to_image", "2");
+                        if (strEngine == "2")
                         {
                             work = new KPdfNative(dispatcher, fpconvert.PDF.CODE_PDF_TO_IMAGE);
                         }
@@ -64,8 +64,8 @@ namespace Pdfcore.Src.Convert
                 case KCommandType.png_to_pdf:
                 case KCommandType.bmp_to_pdf:
                     {
-                        var pngc = iniReader.IniReadValue("svtcore", "image_to_pdf", "2");
-                        if (pngc == "2")
+                        var strEngine = iniReader.IniReadValue("svtcore", "image_to_pdf", "2");
+                        if (strEngine == "2")
                         {
                             work = new KPdfNative(dispatcher, fpconvert.PDF.CODE_IMAGE_TO_PDF);
                         }
@@ -77,7 +77,7 @@ namespace Pdfcore.Src.Convert
                     break;
                 case KCommandType.xls_to_pdf:
                 case KCommandType.xlsx_to_pdf:
-                    work = new Pdfcore.Src.Convert.Excle.KToPdf(dispatcher);
+                    work = new Pdfcore.Src.Convert.Excel.KToPdf(dispatcher);
                     break;
                 case KCommandType.ppt_to_pdf:
                 case KCommandType.pptx_to_pdf:

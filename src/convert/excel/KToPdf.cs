@@ -5,7 +5,7 @@ using Aspose.Cells.Rendering;
 using Pdfcore.Src.App;
 using Pdfcore.Src.Protocol.Convert;
 
-namespace Pdfcore.Src.Convert.Excle
+namespace Pdfcore.Src.Convert.Excel
 {
     class KToPdf : KConvertWorkBase
     {
@@ -54,7 +54,7 @@ namespace Pdfcore.Src.Convert.Excle
             }
 
             KToPdfProgress callback = new KToPdfProgress();
-            callback.SetParmss(m_dispatcher, nTaskId);
+            callback.SetParams(m_dispatcher, nTaskId);
             pdfOption.PageSavingCallback = callback;
 
             tempBook.Save(input.target_path, pdfOption);
@@ -72,7 +72,7 @@ namespace Pdfcore.Src.Convert.Excle
         protected int m_nTaskID;
         protected IDispatcher m_dispatcher;
 
-        public void SetParmss(IDispatcher dispatcher, int nTaskID)
+        public void SetParams(IDispatcher dispatcher, int nTaskID)
         {
             m_dispatcher = dispatcher;
             m_nTaskID = nTaskID;

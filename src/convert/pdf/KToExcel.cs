@@ -1,8 +1,8 @@
 namespace Pdfcore.Src.Convert.Pdf
 {
-    class KToExcle : KPdfPagesWorkBase
+    class KToExcel : KPdfPagesWorkBase
     {
-        public KToExcle(IDispatcher dispatcher)
+        public KToExcel(IDispatcher dispatcher)
             : base(dispatcher)
         {
         } // fun
