@@ -95,7 +95,7 @@ namespace Pdfcore.Src.Convert
         {
             if (m_bAbort)
             {
-                throw new Exception("abort task.");
+                throw new Exception(Constant.Text.EXCEPTION_ABORT);
             }
         } // fun
     } // class

@@ -25,7 +25,7 @@ namespace Pdfcore.Src.Convert.PPT
             KInput input = KInput.Parse(json);
             if (input == null)
             {
-                strError = "param is incorrect.";
+                strError = Constant.Text.EXCEPTION_INPUT;
                 return false;
             } // if
 

@@ -26,7 +26,7 @@ namespace Pdfcore.Src.Convert.Txt
             KInput input = KInput.Parse(json);
             if (input == null)
             {
-                strError = "param is incorrect.";
+                strError = Constant.Text.EXCEPTION_INPUT;
                 return false;
             } // if
                 

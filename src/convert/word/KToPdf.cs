@@ -24,7 +24,7 @@ namespace Pdfcore.Src.Convert.Word
             KInput input = KInput.Parse(json);
             if (input == null)
             {
-                strError = "param is incorrect.";
+                strError = Constant.Text.EXCEPTION_INPUT;
                 return false;
             } // if
             
