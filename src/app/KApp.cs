@@ -173,7 +173,7 @@ namespace Pdfcore.App
                 }
             }
             dispatcher.Uninitialize();
-            return (int)nResultCode;
+            return nResultCode;
         }
 
         protected string GetTaskParamByCoreID(KPipeDispatcher dispatcher)

@@ -151,13 +151,11 @@ namespace Pdfcore.Src.Dispatch
             if (bLog) KLog.WriteLog("send json:" + strRawParam);
             IntPtr ptrRes = CltComunicate(m_nClientId, builder);
 
-            string strRes = string.Empty;
-            bool b = true;
-            int leng = 0;
-            while (Marshal.ReadByte(ptrRes, leng) != 0) ++leng;
-            byte[] s = new byte[leng];
-            Marshal.Copy(ptrRes, s, 0, s.Length);
-            strRes = Encoding.UTF8.GetString(s);
+            int nLength = 0;
+            while (Marshal.ReadByte(ptrRes, nLength) != 0) ++nLength;
+            byte[] byteRes = new byte[nLength];
+            Marshal.Copy(ptrRes, byteRes, 0, byteRes.Length);
+            string strRes = Encoding.UTF8.GetString(byteRes);
 
             if (bLog) KLog.WriteLog("receive json:" + strRes);
 

@@ -11,37 +11,23 @@ namespace Pdfcore.Src.Convert
         public static void SetCallbackData(int taskid, CallbackData data)
         {
 
-            var dItem = gdict;
-            System.Threading.Monitor.Enter(dItem);
-            try
+            lock (gdict)
             {
                 gdict[taskid] = data;
-            }
-            finally
-            {
-                System.Threading.Monitor.Exit(dItem);
             }
         }
 
         public static void ClearCallbackData(int taskid)
         {
-            var dItem = gdict;
-            System.Threading.Monitor.Enter(dItem);
-            try
+            lock (gdict)
             {
                 gdict.Remove(taskid);
-            }
-            finally
-            {
-                System.Threading.Monitor.Exit(dItem);
             }
         }
 
         public static bool GetCallbackData(int taskid, ref CallbackData data)
         {
-            var dItem = gdict;
-            System.Threading.Monitor.Enter(dItem);
-            try
+            lock (gdict)
             {
                 if (gdict.ContainsKey(taskid))
                 {
@@ -52,10 +38,6 @@ namespace Pdfcore.Src.Convert
                 {
                     return false;
                 }
-            }
-            finally
-            {
-                System.Threading.Monitor.Exit(dItem);
             }
         }
 
