@@ -2,6 +2,7 @@
    CltComunicate and CltDisConnect, over the abstract Unix socket "pipeipc/<server name>" where the task server
    (stubs/taskserver.py) listens. Each message ends with a NUL byte. Built into svtcore's output folder as pipeipc.dll.so. */
 #include <stddef.h>
+#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <sys/socket.h>
